@@ -199,8 +199,8 @@ public class GhostRoom : MonoBehaviour
             PlaceRooms(blockedHallwayFixer);
             return;
         }
-        GameObject hallway = validRooms[Random.Range(0, validRooms.Count)];
-        PlaceRooms(hallway);
+        GameObject chosenHallway = validRooms[Random.Range(0, validRooms.Count)];
+        PlaceRooms(chosenHallway);
     }
     
     void PlaceRooms(GameObject prefab)
