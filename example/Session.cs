@@ -22,6 +22,7 @@ public class Session
         Host.Reset();
         Random.InitState(seed);
         PlayerPrefs.path = prefsPath;
+        (Screen.width, Screen.height) = (1920, 1080);
         Mouse.current.position.value = new Vector2(Screen.width / 2f, Screen.height / 2f);
         Prefabs = new Prefabs();
         Scenes.Register(Prefabs);
@@ -62,12 +63,13 @@ public class Session
 
     static GameObject Active(string name) => GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
 
-    // What a UI button wired to the method does.
-    static void Click(string objectName, string method)
+    // What a UI button wired to the method does: the EventSystem calls it in the next frame.
+    void Click(string objectName, string method)
     {
         var script = Active(objectName).GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethod(method) != null)
             ?? throw new ArgumentException($"no script on {objectName} has a public method {method}");
-        script.GetType().GetMethod(method).Invoke(script, null);
+        Host.Click(() => script.GetType().GetMethod(method).Invoke(script, null));
+        Wait(Host.FrameTime);
     }
 
     public string Status()
@@ -89,8 +91,11 @@ public class Session
             s.Append(" | stats window " + string.Join(" ", stats.Cast<Transform>().Select(t => t.GetComponent<TMP_Text>()).Select(t => $"{t.text}({Name(t.color)})")));
         var panels = new[] { "LoadingScreen", "Compiling", "PauseMenu", "OptionsMenu", "MapMenu", "DeathScreen" }.Select(GameObject.Find)
             .Where(p => p && (p.GetComponent<Image>() is not { } i || i.enabled && i.color.a > 0))
-            .Select(p => p.GetComponent<Image>() is { } i ? $"{p.name} {i.color.a:0.00}" : p.GetComponent<TMP_Text>() is { } t ? $"\"{t.text}\"" : p.name);
+            .Select(p => p.GetComponent<Image>() is { } i ? $"{p.name} {i.color.a:0.00}"
+                : string.Join(" ", new[] { p.transform }.Concat(p.transform.Cast<Transform>()).Select(t => t.GetComponent<TMP_Text>()?.text).Prepend(p.name).Where(t => t != null)));
         s.Append($" | panels [{string.Join(", ", panels)}] selected {(EventSystem.current ? EventSystem.current.currentSelectedGameObject?.name : null)} fps {Application.targetFrameRate}");
+        var camera = Camera.main;
+        if (camera) s.Append($" | camera {(Vector2)camera.transform.position} size {camera.orthographicSize:0.##}");
         var sources = GameObject.Find("MusicManager")?.GetComponents<AudioSource>() ?? new AudioSource[0];
         s.Append($" | music {string.Join(", ", sources.Where(a => a.isPlaying).Select(a => a.clip.name))}");
         var effects = sources.SelectMany(a => a.oneShots).Select(c => c.name).ToList();

@@ -31,6 +31,9 @@ namespace UnityEngine
         public static bool quit;
         public static readonly List<Exception> errors = new();
 
+        // What a UI button wired to the action does, in the next frame's EventSystem Update.
+        public static void Click(Action action) => EventSystem.clicks.Enqueue(action);
+
         public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
 
         // Objects made inside build belong to no scene: prefabs, never updated, found or touched by physics.
@@ -52,6 +55,7 @@ namespace UnityEngine
             AudioSettings.dspTime = 0;
             EventSystem.current = null;
             InputAction.Reset();
+            EventSystem.clicks.Clear();
             Physics2D.touching.Clear();
         }
 

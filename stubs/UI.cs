@@ -1,6 +1,7 @@
 // Stand-in for Unity's packages: uGUI (Image, Slider, Toggle), the EventSystem, the AudioMixer, TextMeshPro,
 // and the namespaces UnityEngine.Tilemaps and UnityEngine.TextCore that two scripts import without using.
 // Not the engine: a plain replacement written from what the game's scripts call, so that they run here.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.UI
@@ -25,12 +26,20 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
+    // UI events (a button's click) reach the scripts from the EventSystem's Update, as in Unity.
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current;
+        internal static readonly Queue<Action> clicks = new();
         public GameObject currentSelectedGameObject { get; private set; }
 
         void OnEnable() => current = this;
+
+        void Update()
+        {
+            while (clicks.Count > 0) clicks.Dequeue()();
+        }
+
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
     }
 }
