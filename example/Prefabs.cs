@@ -31,6 +31,7 @@ public class Prefabs
     public readonly Material[] Materials = MaterialNames.Select(n => new Material { name = n }).ToArray();
     public GameObject Ghost, Floor, Sludge, Vampire, Pedestal, Staircase, HealthPedestal, RedMap;
     public GameObject[] Spawners;
+    public readonly List<GameObject> Cells = new();
     public List<HandleObjectData> Handles;
     public GameObject[] LongHilts, ShortHilts, LongShafts, ShortShafts;
 
@@ -112,6 +113,7 @@ public class Prefabs
     GameObject Cell(string name, int mask, bool room)
     {
         var cell = Go(name);
+        Cells.Add(cell);
         cell.Add<RoomData>("openings", Enumerable.Range(0, 4).Select(d => Opens(mask, d)).ToArray());
         Go("RoomBoundaries", cell, tag: "RoomBoundaries").Box(22, 12);
         for (int d = 0; d < 4; d++)

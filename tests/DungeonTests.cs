@@ -32,6 +32,33 @@ public class DungeonTests
     }
 
     [Fact]
+    public void AGhostRoomTakesAPieceMatchingItsNeighboursDoorsOrAnExactEndRoomOrTheBlockedHallway()
+    {
+        using var run = new Run(3);
+        run.Play();
+        var prefabs = run.Session.Prefabs;
+        void Place(string cell, int x, int y) => Object.Instantiate(prefabs.Cells.First(c => c.name == cell), new Vector3(x * 23, y * 13), Quaternion.identity);
+        bool[] Ghost(int x, int y, bool filterType, string expected)
+        {
+            Object.Instantiate(prefabs.Ghost, new Vector3(x * 23, y * 13), Quaternion.identity).GetComponent<GhostRoom>().filterType = filterType;
+            run.Wait(2 * Host.FrameTime);
+            var placed = Run.Rooms.Last();
+            Assert.True(Run.At(placed).Equals(new Vector2(x * 23, y * 13)) && placed.name.StartsWith(expected));
+            return placed.GetComponent<RoomData>().openings;
+        }
+        Place("RoomE", 10, 10);
+        Place("RoomN", 12, 10);
+        Ghost(11, 10, true, "BlockedHallway");
+        Place("HallwayNS", 20, 9);
+        Place("BlockedHallway", 21, 10);
+        Ghost(20, 10, false, "RoomS(Clone)");
+        Place("HallwayNS", 30, 9);
+        Place("BlockedHallway", 31, 10);
+        var openings = Ghost(30, 10, true, "Room");
+        Assert.True(openings[2] && !openings[1] && openings.Count(o => o) >= 2);
+    }
+
+    [Fact]
     public void TheFirstRoomHoldsTheWeaponBehindBlockadesAndTheFloorOneStaircaseAndOneWeaponRoom()
     {
         using var run = new Run(3);
