@@ -92,16 +92,22 @@ public class Session
         var panels = new[] { "LoadingScreen", "Compiling", "PauseMenu", "OptionsMenu", "MapMenu", "DeathScreen" }.Select(GameObject.Find)
             .Where(p => p && (p.GetComponent<Image>() is not { } i || i.enabled && i.color.a > 0))
             .Select(p => p.GetComponent<Image>() is { } i ? $"{p.name} {i.color.a:0.00}"
-                : string.Join(" ", new[] { p.transform }.Concat(p.transform.Cast<Transform>()).Select(t => t.GetComponent<TMP_Text>()?.text).Prepend(p.name).Where(t => t != null)));
+                : string.Join(" ", new[] { p.transform }.Concat(p.transform.Cast<Transform>()).Select(Show).Prepend(p.name).Where(t => t != null)));
         s.Append($" | panels [{string.Join(", ", panels)}] selected {(EventSystem.current ? EventSystem.current.currentSelectedGameObject?.name : null)} fps {Application.targetFrameRate}");
         var camera = Camera.main;
-        if (camera) s.Append($" | camera {(Vector2)camera.transform.position} size {camera.orthographicSize:0.##}");
+        if (camera) s.Append($" | camera {(Vector2)camera.transform.position} size {camera.orthographicSize:0.##} view {camera.rect.width:0.##}x{camera.rect.height:0.##}");
         var sources = GameObject.Find("MusicManager")?.GetComponents<AudioSource>() ?? new AudioSource[0];
         s.Append($" | music {string.Join(", ", sources.Where(a => a.isPlaying).Select(a => a.clip.name))}");
+        foreach (var group in new[] { "Music", "SFX" })
+            if (Prefabs.Mixer.GetFloat(group, out var volume)) s.Append($" mixer {group} {volume:0.##}");
         var effects = sources.SelectMany(a => a.oneShots).Select(c => c.name).ToList();
         foreach (var a in sources) a.oneShots.Clear();
         return s.Append(effects.Count > 0 ? " sfx " + string.Join(", ", effects) : "").ToString();
     }
+
+    // What a panel shows: its texts, sliders and toggles.
+    static string Show(Transform t) => t.GetComponent<TMP_Text>()?.text ?? (t.GetComponent<Slider>() is { } slider ? $"{t.name} {slider.value:0.##}"
+        : t.GetComponent<Toggle>() is { } toggle ? $"{t.name} {(toggle.isOn ? "on" : "off")}" : null);
 
     static T Text<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
 

@@ -58,8 +58,8 @@ namespace UnityEngine
         // Reached in the next physics step, in place of the velocity's motion.
         public void MovePosition(Vector2 p) => moveTarget = p;
 
-        // Mass 1: an impulse changes the velocity by the force.
-        public void AddForce(Vector2 force, ForceMode2D mode) => velocityNow += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+        // Mass 1; the scripts only give impulses, which change the velocity by the force.
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocityNow += force;
 
         internal void Step(float dt)
         {
