@@ -15,7 +15,7 @@ using Random = UnityEngine.Random;
 public class Session
 {
     public readonly Prefabs Prefabs;
-    public int Frames;
+    int frames;
 
     public Session(int seed, string prefsPath)
     {
@@ -32,7 +32,7 @@ public class Session
 
     public void Wait(float seconds)
     {
-        for (int i = (int)Math.Round(seconds * 60); i > 0 && !Host.quit; i--, Frames++) Host.Step();
+        for (int i = (int)Math.Round(seconds * 60); i > 0 && !Host.quit; i--, frames++) Host.Step();
     }
 
     public string Do(string line)
@@ -74,7 +74,7 @@ public class Session
 
     public string Status()
     {
-        var s = new StringBuilder($"[{Frames * Host.FrameTime:0.00}s {SceneManager.GetActiveScene().name}]");
+        var s = new StringBuilder($"[{frames * Host.FrameTime:0.00}s {SceneManager.GetActiveScene().name}]");
         var cyrus = GameObject.Find("Cyrus");
         if (cyrus)
         {
@@ -82,7 +82,7 @@ public class Session
             var culling = GameObject.Find("RoomManager").GetComponent<DynamicCulling>();
             s.Append($" player {(Vector2)cyrus.transform.position} facing {(cyrus.transform.localScale.x > 0 ? "right" : "left")}")
              .Append($" {new[] { "CyrusIdleV2", "CyrusWalkingV2", "CyrusDodge" }.FirstOrDefault(state.IsName)} hp {cyrus.GetComponent<PlayerHealth>().health:0.##}")
-             .Append($" stamina {Text<Slider>("DashSlider")?.value:0.00} | depth {Text<TMP_Text>("DepthText")?.text} kills {RoomManager.enemiesKilled}")
+             .Append($" stamina {Get<Slider>("DashSlider")?.value:0.00} | depth {Get<TMP_Text>("DepthText")?.text} kills {RoomManager.enemiesKilled}")
              .Append($" time {RoomManager.timePlayed:0.0}s rooms {culling.allRooms.Count(r => r)} ({culling.allRooms.Count(r => r && r.activeSelf)} on)");
             var held = cyrus.GetComponentInChildren<WeaponDamage>();
             s.Append(held ? $" | weapon {Describe(held)} move {cyrus.GetComponent<PlayerMovement>().moveSpeed:0.##} swing {cyrus.GetComponent<PlayerAttack>().totalDuration:0.##}s" : " | no weapon");
@@ -109,19 +109,19 @@ public class Session
     static string Show(Transform t) => t.GetComponent<TMP_Text>()?.text ?? (t.GetComponent<Slider>() is { } slider ? $"{t.name} {slider.value:0.##}"
         : t.GetComponent<Toggle>() is { } toggle ? $"{t.name} {(toggle.isOn ? "on" : "off")}" : null);
 
-    static T Text<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
+    static T Get<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
 
     static string Name(Color c) => ((Color32)c).g switch { 145 => "green", 44 => "red", 76 => "blue", _ => "white" };
 
     // A weapon: its blade and handle with their materials, then its stats.
-    public static string Describe(WeaponDamage w)
+    static string Describe(WeaponDamage w)
     {
         string Part(GameObject part) => $"{part.name.Replace("(Clone)", "")}:{part.GetComponent<SpriteRenderer>().material?.name}";
         return $"{Part(w.gameObject)}+{Part(w.transform.parent.GetComponent<ConstructWeapon>().handle)} damage {w.attackDamage:0.##} speed {w.playerSpeed:0.##} attack {w.attackSpeed:0.##}";
     }
 
     // The active objects in the camera's room, but walls, boundaries and the camera's own.
-    public string Look()
+    static string Look()
     {
         var camera = Camera.main;
         var c = camera ? camera.transform.position : Vector3.zero;
