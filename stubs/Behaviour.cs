@@ -20,7 +20,7 @@ namespace UnityEngine
         // turns on and off; an inactive object's coroutines stop.
         internal void Sync()
         {
-            bool live = !destroyed && gameObject.scene != 0 && gameObject.activeInHierarchy;
+            bool live = gameObject.InPlay;
             if (live && !awoken)
             {
                 awoken = true;

@@ -35,7 +35,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) => ((target as GameObject) ?? ((Component)target).gameObject).SetScene(Host.DontDestroy);
 
         public static T[] FindObjectsOfType<T>() where T : Component =>
-            Host.objects.Where(g => !g.destroyed && g.scene != 0 && g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+            Host.objects.Where(g => g.InPlay).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         static T Clone<T>(T original, Vector3? position, Quaternion rotation, Transform parent) where T : Object
         {
@@ -155,9 +155,11 @@ namespace UnityEngine
         }
 
         // Active objects of the loaded scenes only.
-        public static GameObject Find(string name) => Host.objects.FirstOrDefault(g => g.name == name && g.Found);
-        public static GameObject FindGameObjectWithTag(string tag) => Host.objects.FirstOrDefault(g => g.tag == tag && g.Found);
-        bool Found => !destroyed && scene != 0 && activeInHierarchy;
+        public static GameObject Find(string name) => Host.objects.FirstOrDefault(g => g.name == name && g.InPlay);
+        public static GameObject FindGameObjectWithTag(string tag) => Host.objects.FirstOrDefault(g => g.tag == tag && g.InPlay);
+
+        // Active, not destroyed, and in a loaded scene rather than an asset.
+        internal bool InPlay => !destroyed && scene != 0 && activeInHierarchy;
     }
 
     public class Component : Object

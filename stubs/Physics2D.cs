@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public Vector2 offset;
         internal virtual Vector2 Extents => default;
-        internal bool Eligible => !destroyed && enabled && gameObject.scene != 0 && gameObject.activeInHierarchy;
+        internal bool Eligible => enabled && gameObject.InPlay;
 
         // An axis-aligned box around the collider's world shape.
         internal (Vector2 min, Vector2 max) Bounds()
@@ -86,7 +86,7 @@ namespace UnityEngine
         internal static void Step()
         {
             foreach (var body in Host.behaviours.OfType<Rigidbody2D>().ToList())
-                if (!body.destroyed && body.gameObject.scene != 0 && body.gameObject.activeInHierarchy) body.Step(Time.fixedDeltaTime);
+                if (body.gameObject.InPlay) body.Step(Time.fixedDeltaTime);
 
             var boxes = Colliders().Select(c => (c, box: c.Bounds())).OrderBy(e => e.box.min.x).ToList();
             var now = new List<(Collider2D, Collider2D)>();
