@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -29,6 +30,19 @@ public class DungeonTests
         }
         Assert.Equal(Run.Manager.currentRooms, cells.Values.Count(c => c.name.StartsWith("Room")));
         Assert.True(Run.Manager.currentRooms >= 4);
+    }
+
+    [Fact]
+    public void GenerationEndsWhenEverySpawnPointLeftIsGone()
+    {
+        using var run = new Run(3);
+        run.Do("click StartScreen StartGame");
+        run.Until(() => SceneManager.GetActiveScene().buildIndex == 1 && Run.Rooms.Count == 1);
+        run.Wait(Host.FrameTime);
+        Assert.True(Run.Manager.activeRoomPlacement && Run.Manager.spawnPoints.Count > 0);
+        Run.Manager.spawnPoints.ForEach(Object.Destroy);
+        run.Ready();
+        Assert.Single(Run.Rooms);
     }
 
     [Fact]

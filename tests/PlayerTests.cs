@@ -121,6 +121,9 @@ public class PlayerTests
         Assert.True(Open("MapMenu") && Open("CyrusIcon") && !Open("PauseMenu"));
         run.Do("press Map", "press Escape");
         Assert.True(!Open("MapMenu") && Open("PauseMenu") && Time.timeScale == 0);
+        run.Do("press Escape", "press Map", "press ControllerBack", "press Map");
+        Assert.True(!Open("MapMenu") && !Open("PauseMenu"));
+        run.Do("press Escape");
         run.Do("click GameCamera Options");
         Assert.True(Open("OptionsMenu") && !Open("PauseMenu"));
         run.Do("press ControllerBack");

@@ -69,6 +69,11 @@ public class RoomManager : MonoBehaviour
           spawnPoints.RemoveAt(i);
         }
       }
+
+      if (spawnPoints.Count == 0)
+      {
+        return;
+      }
       
       activeRoomPlacement = true;
       projectedRooms = currentRooms;

@@ -67,7 +67,7 @@ public class PlayerMenuManager : MonoBehaviour
 
     private void ControllerBack(InputAction.CallbackContext context)
     {
-        if (!isPaused) return;
+        if (!pauseOpen) return;
         if (optionsOpen)
         {
             Options();
