@@ -105,7 +105,7 @@ public class RoomArtGenerator : MonoBehaviour
     Instantiate(roomManager.enemyRoomPrefabs[randomIndex],
       transform.position, Quaternion.identity, transform);
 
-    roomManager.ResetAcitveArtPlacement();
+    roomManager.ResetActiveArtPlacement();
   }
 
   public void ExpandMap()

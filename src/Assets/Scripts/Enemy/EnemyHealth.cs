@@ -106,7 +106,7 @@ public class EnemyHealth : MonoBehaviour
     {
         if (depth == 1)
         {
-            HealthDificultyAdjust(difficulty, depth);
+            HealthDifficultyAdjust(difficulty, depth);
             return;
         }
 
@@ -120,10 +120,10 @@ public class EnemyHealth : MonoBehaviour
             health = baseHealth * Mathf.Pow(1.14f, depth);
         }
 
-        HealthDificultyAdjust(difficulty, depth);
+        HealthDifficultyAdjust(difficulty, depth);
     }
 
-    private void HealthDificultyAdjust(int difficulty, int depth)
+    private void HealthDifficultyAdjust(int difficulty, int depth)
     {
         if (difficulty == 2)
         {
