@@ -7,7 +7,7 @@ public class BatAI : MonoBehaviour
     #region Variables
 
     [SerializeField] private GameObject warning; // Warning symbol
-    private GameObject warningPrefab;
+    private GameObject warningObject;
     [SerializeField] private BatDamage batDamage; // Bat damage info and hitbox
     [SerializeField] private SpriteRenderer spriteRenderer; // For the red tint
     [SerializeField] private GameObject linePrefab;
@@ -32,7 +32,7 @@ public class BatAI : MonoBehaviour
         player = GameObject.Find("Cyrus");
         startPosition = new Vector2(transform.position.x, transform.position.y);
         targetPosition = new Vector2(player.transform.position.x, player.transform.position.y);
-        warningPrefab = Instantiate(warning, targetPosition, Quaternion.identity);
+        warningObject = Instantiate(warning, targetPosition, Quaternion.identity);
     }
 
     private void Update()
@@ -55,7 +55,7 @@ public class BatAI : MonoBehaviour
             transform.position = Vector3.MoveTowards(transform.position, targetPosition, moveSpeed * Time.deltaTime);
             if (Vector3.Distance(transform.position, targetPosition) < 0.1f)
             {
-                Destroy(warningPrefab);
+                Destroy(warningObject);
                 Destroy(line);
                 returning = true;
             }

@@ -83,8 +83,8 @@ public class VampireAI : MonoBehaviour
         batActive = true;
         spriteRenderer.enabled = false;
         boxCollider2D.enabled = false;
-        GameObject batPrefab = Instantiate(bat, transform.transform.position, Quaternion.identity); // Spawn in bat
-        while (batPrefab != null) // Wait until the bat returns
+        GameObject batObject = Instantiate(bat, transform.position, Quaternion.identity); // Spawn in bat
+        while (batObject != null) // Wait until the bat returns
         {
             yield return null;
         }
