@@ -152,10 +152,8 @@ public class WeaponDamage : MonoBehaviour
             if (damageText != null && playerSpeedText != null)
             {
                 damageText.text = attackDamage + "";
-                string playerSpeedTextText = Mathf.Abs(playerSpeed * 2f) + "";
-                string attackSpeedTextText = Mathf.Abs(attackSpeed * 2f) + "";
-                playerSpeedText.text = playerSpeedTextText;
-                attackSpeedText.text = attackSpeedTextText;
+                playerSpeedText.text = Mathf.Abs(playerSpeed * 2f) + "";
+                attackSpeedText.text = Mathf.Abs(attackSpeed * 2f) + "";
                 changedWeaponStats = true;
             }
         }

@@ -14,7 +14,7 @@ public class CameraAspectRatioFix : MonoBehaviour
         float targetAspect = 16.0f / 9.0f; // 16:9 aspect ratio for the target resolution
 
         // Get the current screen aspect ratio
-        float currentAspect = (float)Screen.width / (float)Screen.height;
+        float currentAspect = (float)Screen.width / Screen.height;
 
         // Scale the camera's viewport to keep the aspect ratio consistent with the target
         float windowAspect = currentAspect / targetAspect;
